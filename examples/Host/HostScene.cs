@@ -1,0 +1,50 @@
+using Assets;
+using Components.Battle.Scripts;
+using Components.Guidance;
+using Doozy.Engine.UI;
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>The scene a Unity build would load: one GameObject per manager and view, with the inspector fields set.</summary>
+    public static class HostScene
+    {
+        public static void Build()
+        {
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var battleCamera = new GameObject("Battle Camera").AddComponent<Camera>();
+            battleCamera.transform.position = new Vector3(100, 0, 0);
+            new GameObject("BattleManager").AddComponent<BattleManager>().BattleCamera = battleCamera;
+
+            var canvas = new GameObject("Canvas", typeof(RectTransform));
+            canvas.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            var worldTarget = new GameObject("WorldTarget");
+            var nameplate = new GameObject("Nameplate", typeof(RectTransform));
+            nameplate.transform.parent = canvas.transform;
+            var binder = nameplate.AddComponent<WorldTargetBinder>();
+            binder.TargetTransform = worldTarget.transform;
+            binder.Offset = new Vector3(0, 0.5f, 0);
+
+            var guideButton = new GameObject("GuideButton", typeof(RectTransform));
+            guideButton.transform.position = new Vector3(300, 200, 0);
+            ((RectTransform)guideButton.transform).sizeDelta = new Vector2(160, 60);
+            var guidance = new GameObject("GuidanceMask", typeof(RectTransform));
+            guidance.AddComponent<GuidanceEventPenetrate>();
+            guidance.AddComponent<RectGuidanceController>();
+            new GameObject("Debuger").AddComponent<debuger>().Btn = (RectTransform)guideButton.transform;
+
+            new GameObject("TestBind").AddComponent<TestBind>();
+            View<视图_战斗_手动指令>("战斗", "手动指令");
+        }
+
+        /// <summary>A view's GameObject: its UIView first, then its view model, as the scene lays them.</summary>
+        public static T View<T>(string category, string name) where T : Component
+        {
+            var gameObject = new GameObject(typeof(T).Name, typeof(RectTransform));
+            var view = gameObject.AddComponent<UIView>();
+            view.ViewCategory = category;
+            view.ViewName = name;
+            return gameObject.AddComponent<T>();
+        }
+    }
+}

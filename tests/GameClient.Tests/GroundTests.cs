@@ -1,0 +1,63 @@
+using Assets;
+using Components.Battle.Scripts;
+using Components.Guidance;
+using Peppermint.DataBinding;
+using UnityEngine;
+using Xunit;
+
+public class GroundTests : SceneTest
+{
+    [Fact]
+    public void TestBindRegistersItsSampleValues()
+    {
+        new GameObject("TestBind").AddComponent<TestBind>();
+        PlayerLoop.RunFrame();
+
+        var bind = (TestBind)BindingHelper.Sources["TestBind"];
+        Assert.Equal("aaa", bind.PlayerName);
+        Assert.Equal("东方剑客", bind.ModelName);
+        Assert.Equal("斧头帮帮主", Assert.Single(bind.ViewModelList).MmoTitle);
+    }
+
+    [Fact]
+    public void GuidanceLetsClicksThroughOnlyOverItsTarget()
+    {
+        var button = new GameObject("Button", typeof(RectTransform));
+        button.transform.position = new Vector3(300, 200, 0);
+        ((RectTransform)button.transform).sizeDelta = new Vector2(100, 40);
+        var mask = new GameObject("Mask", typeof(RectTransform));
+        var penetrate = mask.AddComponent<GuidanceEventPenetrate>();
+        mask.AddComponent<RectGuidanceController>();
+        var debuger = new GameObject("Debuger").AddComponent<debuger>();
+
+        Assert.True(penetrate.IsRaycastLocationValid(new Vector2(300, 200), null));
+        RectGuidanceController.Instance.SetTarget((RectTransform)button.transform);
+        Assert.False(penetrate.IsRaycastLocationValid(new Vector2(340, 215), null));
+        Assert.True(penetrate.IsRaycastLocationValid(new Vector2(360, 200), null));
+
+        debuger.OnClickButton2();
+        Assert.True(penetrate.IsRaycastLocationValid(new Vector2(300, 200), null));
+    }
+
+    [Fact]
+    public void WorldTargetBinderFollowsItsTargetThroughTheMainCamera()
+    {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        new GameObject("BattleManager").AddComponent<BattleManager>().BattleCamera = new GameObject("Battle Camera").AddComponent<Camera>();
+        var canvas = new GameObject("Canvas", typeof(RectTransform));
+        canvas.transform.position = new Vector3(960, 540, 0);
+        var target = new GameObject("Target");
+        var element = new GameObject("Element", typeof(RectTransform));
+        element.transform.parent = canvas.transform;
+        element.AddComponent<WorldTargetBinder>().TargetTransform = target.transform;
+
+        target.transform.position = new Vector3(2, 1, 0);
+        PlayerLoop.RunFrame();
+        var rect = (RectTransform)element.transform;
+        Assert.Equal(new Vector2(216, 108), rect.anchoredPosition);
+
+        target.transform.position = new Vector3(-1, 0, 0);
+        PlayerLoop.RunFrame();
+        Assert.Equal(new Vector2(-108, 0), rect.anchoredPosition);
+    }
+}
