@@ -59,6 +59,13 @@ public class 视图_商城 : BaseViewModel<视图_商城>
 
     void On官方商城_物品更新(EventData response)
     {
+        GameUtils.TryReadDic(response.Parameters, 1, out int shopId);
+        GameUtils.TryReadDic(response.Parameters, 2, out int amount);
+        var vm = ViewModelList.FirstOrDefault(p => p.Id == shopId);
+        if (vm != null)
+        {
+            vm.BuyAmount = amount;
+        }
     }
 
     // 打开商城时获取商品列表

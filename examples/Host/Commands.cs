@@ -50,6 +50,9 @@ namespace Host
                     object shown = Walk(Target(parts[0], out Type type), type, parts.Length > 1 ? parts[1] : "");
                     output.WriteLine(JsonConvert.SerializeObject(shown, Screen));
                     break;
+                case "event":
+                    ServerEvents.Push(words[1], words.Count > 2 ? words[2] : null);
+                    break;
                 case "wait":
                     PlayerLoop.Run(float.Parse(words[1]));
                     break;

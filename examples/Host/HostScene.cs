@@ -11,6 +11,8 @@ namespace Host
     {
         public static void Build()
         {
+            new GameObject("GameManager").AddComponent<GameManager>();
+            new GameObject("NetworkFactory").AddComponent<NetworkFactory>();
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             var battleCamera = new GameObject("Battle Camera").AddComponent<Camera>();
             battleCamera.transform.position = new Vector3(100, 0, 0);
@@ -35,6 +37,11 @@ namespace Host
 
             new GameObject("TestBind").AddComponent<TestBind>();
             View<视图_战斗_手动指令>("战斗", "手动指令");
+            View<视图_商城>("其他", "商城");
+            View<视图_成长基金>("福利", "成长基金");
+            View<视图_成就面板>("其他", "成就");
+            View<视图_天梯赛>("天梯", "天梯赛");
+            View<视图_排位赛>("联赛", "排位赛");
         }
 
         /// <summary>A view's GameObject: its UIView first, then its view model, as the scene lays them.</summary>

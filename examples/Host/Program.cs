@@ -13,6 +13,7 @@ namespace Host
         public static int Main(string[] args)
         {
             Console.OutputEncoding = System.Text.Encoding.UTF8;
+            ServerEvents.PrintOperations(Console.Out);
             HostScene.Build();
             PlayerLoop.RunFrame();
             var commands = new Commands(Console.Out);
