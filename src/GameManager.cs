@@ -21,4 +21,9 @@ public class GameManager : MonoBehaviour
     {
         Instance = this;
     }
+
+    public void 打开淘宝(string url)
+    {
+        Application.OpenURL(url);
+    }
 }

@@ -1,4 +1,6 @@
 using Doozy.Engine.UI;
+using ExitGames.Client.Photon;
+using Hope.Common.Code;
 using Hope.Common.Meta;
 using Hope.Common.Meta.Model;
 using MongoDB.Bson;
@@ -105,6 +107,7 @@ public class 重新上架视图 : BindableMonoBehaviour
     public void 打开重新上架页面()
     {
         _View.Show(false);
+        NetworkFactory.SendOperationEvent(OperationEventCode.ListSellerOnSaleItems);
     }
     protected void AddOne(ItemViewModel vm)
     {
@@ -131,6 +134,31 @@ public class 重新上架视图 : BindableMonoBehaviour
     }
     void OnEnable()
     {
+        NetworkFactory.AddSubEventListener(SubEventCode.ListSellerOnSaleItems, OnListSellerOnSaleItems);
+        NetworkFactory.AddSubEventListener(SubEventCode.ReSellToMarket, OnReSellToMarket);
+        NetworkFactory.AddSubEventListener(SubEventCode.RetrieveFromMarket, OnRetrieveFromMarket);
+    }
+
+    void OnDisable()
+    {
+        NetworkFactory.RemoveSubEventListener(SubEventCode.ListSellerOnSaleItems, OnListSellerOnSaleItems);
+        NetworkFactory.RemoveSubEventListener(SubEventCode.ReSellToMarket, OnReSellToMarket);
+        NetworkFactory.RemoveSubEventListener(SubEventCode.RetrieveFromMarket, OnRetrieveFromMarket);
+    }
+
+    void OnListSellerOnSaleItems(EventData response)
+    {
+        OnListResponse(new Components.Responses.ListSellerOnSaleItemsResponse(response.Parameters));
+    }
+
+    void OnReSellToMarket(EventData response)
+    {
+        OnSellResponse(new Components.Responses.ReSellToMarketResponse(response.Parameters));
+    }
+
+    void OnRetrieveFromMarket(EventData response)
+    {
+        OnRetrieveResponse(new Components.Responses.RetrieveFromMarketResponse(response.Parameters));
     }
     public void OnListResponse(Components.Responses.ListSellerOnSaleItemsResponse response)
     {
@@ -168,12 +196,20 @@ public class 重新上架视图 : BindableMonoBehaviour
     }
     public void OnRetrieveResponse(Components.Responses.RetrieveFromMarketResponse response)
     {
+        var vm = ViewModelList.FirstOrDefault(p => p.Id == response.Id);
+        if (vm != null)
+        {
+            ViewModelList.Remove(vm);
+        }
+        ShowRightDetail = false;
     }
     public virtual void ReSellToMarket()
     {
+        NetworkFactory.SendOperationEvent(OperationEventCode.ReSellToMarket, RightDetailViewModel.Id, SellAmount, SellPrice);
     }
 
     public void RetrieveFromMarket()
     {
+        NetworkFactory.SendOperationEvent(OperationEventCode.RetrieveFromMarket, RightDetailViewModel.Id);
     }
 }

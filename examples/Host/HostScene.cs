@@ -1,6 +1,7 @@
 using Assets;
 using Components.Battle.Scripts;
 using Components.Guidance;
+using Components.IPL.Scripts;
 using Doozy.Engine.UI;
 using UnityEngine;
 
@@ -42,10 +43,18 @@ namespace Host
             View<视图_成就面板>("其他", "成就");
             View<视图_天梯赛>("天梯", "天梯赛");
             View<视图_排位赛>("联赛", "排位赛");
+            View<TopMessageViewModel>("通用", "顶部消息");
+            View<视图_道具静态详情>("通用", "道具静态详情");
+            View<视图_HUD>("主界面", "HUD");
+            View<视图_充值>("其他", "充值");
+            View<视图_静态货币商店>("其他", "静态货币商店");
+            View<视图_我要变强>("其他", "我要变强");
+            var relist = View<重新上架视图>("交易行", "重新上架");
+            relist._View = relist.GetComponent<UIView>();
         }
 
         /// <summary>A view's GameObject: its UIView first, then its view model, as the scene lays them.</summary>
-        public static T View<T>(string category, string name) where T : Component
+        public static T View<T>(string category = "", string name = "") where T : Component
         {
             var gameObject = new GameObject(typeof(T).Name, typeof(RectTransform));
             var view = gameObject.AddComponent<UIView>();
