@@ -202,15 +202,14 @@ public partial class 视图_皇城争夺战
                 if (RemainSecond > 0)
                 {
                     // The decrement happens before formatting, so the text shows the time after
-                    // this second. For example, 3601 becomes 3600, which is not above 3600, so it
-                    // shows mm:ss as 00:00.
+                    // this second. For example, 3601 becomes 3600, which shows as 01:00:00.
                     RemainSecond--;
                     TimeSpan ts = TimeSpan.FromSeconds(RemainSecond);
                     if (Status == CityAnimalStatus.在路上)
                     {
-                        // Above one hour the hours are included. At or below one hour only minutes
-                        // and seconds are shown.
-                        if (RemainSecond > 3600)
+                        // From one hour up the hours are included. Below one hour only minutes and
+                        // seconds are shown.
+                        if (RemainSecond >= 3600)
                         {
                             if (showCityName)
                             {
@@ -237,7 +236,7 @@ public partial class 视图_皇城争夺战
                     else if (Status == CityAnimalStatus.往回走)
                     {
 
-                        if (RemainSecond > 3600)
+                        if (RemainSecond >= 3600)
                         {
                             if (showCityName)
                             {

@@ -1,4 +1,3 @@
-using Cysharp.Threading.Tasks;
 using ExitGames.Client.Photon;
 using Hope.Common.Code;
 using Hope.Common.Meta;
@@ -9,7 +8,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -198,10 +196,8 @@ public class 视图_攻城战_城池详情 : BaseViewModel<视图_攻城战_城�
                     TimeSpan mytime = TimeSpan.FromSeconds(RemainSecond);
                     if (Status == CityAnimalStatus.出征)
                     {
-                        // Above one hour the text switches to hh:mm:ss; at or below 3600 seconds
-                        // mm:ss is used, so exactly 3600 shows 00:00 because the hour part is
-                        // dropped.
-                        if (RemainSecond > 60 * 60)
+                        // From one hour up the text is hh:mm:ss; below 3600 seconds mm:ss is used.
+                        if (RemainSecond >= 60 * 60)
                         {
                             if (showCityName)
                             {
@@ -226,7 +222,7 @@ public class 视图_攻城战_城池详情 : BaseViewModel<视图_攻城战_城�
                     }
                     else if (Status == CityAnimalStatus.撤兵)
                     {
-                        if (RemainSecond > 60 * 60)
+                        if (RemainSecond >= 60 * 60)
                         {
                             if (showCityName)
                             {
@@ -430,10 +426,9 @@ public class 视图_攻城战_城池详情 : BaseViewModel<视图_攻城战_城�
             RedFactionString = "无";
             BlueFactionString = "无";
 
-            // Only minutes and seconds are shown, so a countdown of one hour or more wraps, e.g.
-            // 3700 seconds shows 01:40.
+            // From one hour up the hours are shown too, e.g. 3700 seconds shows 01:01:40.
             TimeSpan mytime = TimeSpan.FromSeconds(CitySecond);
-            CityStatusString = "开战倒计时:" + mytime.ToString("mm\\:ss");
+            CityStatusString = "开战倒计时:" + mytime.ToString(CitySecond >= 3600 ? "hh\\:mm\\:ss" : "mm\\:ss");
         }
         else if (CityStatus == CityStatus.交战)
         {
@@ -753,7 +748,6 @@ public class 视图_攻城战_城池详情 : BaseViewModel<视图_攻城战_城�
             OwnerName = ownerName,
             FactionName = faction,
             Level = 80,
-            Star = 1,
             Id = id,
         };
         vm.Status = cityAnimalStatus;
@@ -792,7 +786,6 @@ public class 视图_攻城战_城池详情 : BaseViewModel<视图_攻城战_城�
             OwnerName = member?.OwnerName,
             FactionName = member?.FactionName,
             Level = 80,
-            Star = 1,
             Id = id,
         };
         vm.Status = cityAnimalStatus;

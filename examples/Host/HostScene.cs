@@ -51,6 +51,9 @@ namespace Host
             View<视图_我要变强>("其他", "我要变强");
             var relist = View<重新上架视图>("交易行", "重新上架");
             relist._View = relist.GetComponent<UIView>();
+            View<视图_冒泡消息>("通用", "冒泡消息");
+            View<视图_皇城争夺战>("皇城争夺战", "皇城争夺战");
+            View<视图_攻城战_城池详情>("攻城战", "城池详情");
         }
 
         /// <summary>A view's GameObject: its UIView first, then its view model, as the scene lays them.</summary>

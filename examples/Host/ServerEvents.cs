@@ -21,7 +21,8 @@ namespace Host
             GameServer.OperationReceived += parameters =>
             {
                 var args = parameters.Where(p => p.Key > 0).OrderBy(p => p.Key).Select(p => p.Value);
-                output.WriteLine("op {0} {1}", parameters[0], JsonConvert.SerializeObject(args, Formatting.None, Commands.Screen.Converters.ToArray()));
+                object code = Enum.IsDefined(parameters[0].GetType(), parameters[0]) ? parameters[0] : (AreaEventCode)Convert.ToInt16(parameters[0]);
+                output.WriteLine("op {0} {1}", code, JsonConvert.SerializeObject(args, Formatting.None, Commands.Screen.Converters.ToArray()));
             };
         }
 
