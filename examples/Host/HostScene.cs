@@ -38,6 +38,9 @@ namespace Host
 
             new GameObject("TestBind").AddComponent<TestBind>();
             View<视图_战斗_手动指令>("战斗", "手动指令");
+            new GameObject("HeroManager").AddComponent<HeroManager>();
+            View<战斗界面>("战斗", "战斗界面");
+            new GameObject("视图_战斗_自动指令").AddComponent<视图_战斗_自动指令>();
             View<视图_商城>("其他", "商城");
             View<视图_成长基金>("福利", "成长基金");
             View<视图_成就面板>("其他", "成就");
