@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using Hope.Common.Code;
 using UnityEngine;
+using UnityEngine.Networking;
 
 /// <summary>
 /// The connection to the game server. Listeners may be added before the connection exists; the
@@ -67,6 +68,28 @@ public class NetworkFactory : MonoBehaviour, IPhotonPeerListener
             return;
         }
         _peer.SendOperation((byte)EventCode.Operation, parameters);
+    }
+
+    /// <summary>The web API's answer to a sign-in: the game's token for this player.</summary>
+    public class DiscuzLoginResponse
+    {
+        public string Token;
+    }
+
+    /// <summary>
+    /// Hands a finished web request's text to onSuccess; on failure shows errorTitle with the error
+    /// in the top message and hands the error to onError.
+    /// </summary>
+    public static void PostRequest(UnityWebRequest webRequest, string errorTitle, Action<string> onSuccess, Action<string> onError)
+    {
+        if (webRequest.result == UnityWebRequest.Result.Success)
+        {
+            onSuccess(webRequest.downloadHandler.text);
+            return;
+        }
+        Debug.LogErrorFormat("{0}: {1}", errorTitle, webRequest.error);
+        Components.IPL.Scripts.TopMessageViewModel.Show(errorTitle + ":" + webRequest.error);
+        onError(webRequest.error);
     }
 
     public void OnEvent(EventData eventData)

@@ -1,4 +1,3 @@
-using ExcelDataReader.Log;
 using Hope.Common;
 using Hope.Common.Code;
 using Hope.Common.Data;

@@ -55,6 +55,13 @@ namespace Host
             var relist = View<重新上架视图>("交易行", "重新上架");
             relist._View = relist.GetComponent<UIView>();
             View<视图_冒泡消息>("通用", "冒泡消息");
+            View<视图_Dock>("主界面", "Dock");
+            View<视图_用户登录>("登录", "用户登录").View.Show(true);
+            View<视图_主页默认界面>("主界面", "主页默认界面");
+            var taptap = new GameObject("TaptapManager").AddComponent<TaptapManager>();
+            taptap.AppId = "100001";
+            taptap.ClientId = "hope-client";
+            taptap.LocalSettings = GameManager.Settings;
             View<视图_皇城争夺战>("皇城争夺战", "皇城争夺战");
             View<视图_攻城战_城池详情>("攻城战", "城池详情");
         }

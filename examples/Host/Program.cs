@@ -14,6 +14,7 @@ namespace Host
         {
             Console.OutputEncoding = System.Text.Encoding.UTF8;
             ServerEvents.PrintOperations(Console.Out);
+            using var webApi = new GameWebApiStandIn.GameWebApi(GameManager.Settings.ApiServer);
             HostScene.Build();
             PlayerLoop.RunFrame();
             var commands = new Commands(Console.Out);

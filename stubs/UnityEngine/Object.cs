@@ -14,6 +14,16 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => PlayerLoop.Destroy(obj);
 
+        /// <summary>As in Unity, a destroyed object equals null.</summary>
+        public static bool operator ==(Object x, Object y) =>
+            x is null || x.destroyed ? y is null || y.destroyed : ReferenceEquals(x, y);
+
+        public static bool operator !=(Object x, Object y) => !(x == y);
+
+        public override bool Equals(object other) => ReferenceEquals(this, other);
+
+        public override int GetHashCode() => base.GetHashCode();
+
         public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
@@ -142,6 +152,11 @@ namespace UnityEngine
 
     public class YieldInstruction { }
 
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone => true;
+    }
+
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
@@ -161,7 +176,6 @@ namespace UnityEngine
 
 namespace UnityEngine.UI { }
 namespace UnityEngine.Events { }
-namespace UnityEngine.Networking { }
 
 namespace UnityEngine.EventSystems
 {

@@ -23,7 +23,7 @@ public abstract class SceneTest : IDisposable
         new GameObject("NetworkFactory").AddComponent<NetworkFactory>();
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         PlayerLoop.Reset();
     }
