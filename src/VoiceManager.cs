@@ -2,11 +2,6 @@ using Newtonsoft.Json;
 using System;
 using TencentMobileGaming;
 using UnityEngine;
-using HopeServerClient;
-using Protocol;
-using Common;
-using ClientStorage;
-using DG.Tweening;
 using MongoDB.Bson;
 
 public class VoiceManager : MonoBehaviour

@@ -62,6 +62,8 @@ namespace Host
             taptap.AppId = "100001";
             taptap.ClientId = "hope-client";
             taptap.LocalSettings = GameManager.Settings;
+            new GameObject("VoiceManager").AddComponent<VoiceManager>();
+            View<视图_语音消息>("聊天", "语音消息");
             View<视图_皇城争夺战>("皇城争夺战", "皇城争夺战");
             View<视图_攻城战_城池详情>("攻城战", "城池详情");
         }
