@@ -1,14 +1,10 @@
 using ByteDance.Union;
-using DG.Tweening;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using TapTap.Bootstrap.Platforms;
-using TapSDK.Core.Internal.Restful;
-using UTNative;
 
 public class TTAdManager : MonoBehaviour
 {

@@ -37,7 +37,7 @@ public class TTGameManager : BaseViewModel<TTGameManager>
     public bool Capturing
     {
         get => this._capturing;
-        set => this.SetProperty<bool>(ref this._capturing, value, "_capturing");
+        set => this.SetProperty<bool>(ref this._capturing, value, nameof (Capturing));
     }
 
     public bool ShowGuide
@@ -93,6 +93,7 @@ public class TTGameManager : BaseViewModel<TTGameManager>
         this.获取排行榜数据();
         this.获取玩法介绍();
         this.获取评论提示();
+        this.获取更新提示();
         this.ShowGuide = true;
     }
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
@@ -74,7 +75,8 @@ namespace Host
             var parameters = method.GetParameters();
             var values = parameters.Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
             object result = method.Invoke(method.IsStatic ? null : target, values);
-            if (method.ReturnType != typeof(void)) output.WriteLine(JsonConvert.SerializeObject(result, Screen));
+            (result as Task)?.Wait();
+            if (method.ReturnType != typeof(void) && method.ReturnType != typeof(Task)) output.WriteLine(JsonConvert.SerializeObject(result, Screen));
         }
 
         void Set(string targetName, string path, string json)

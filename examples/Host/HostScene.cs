@@ -1,5 +1,7 @@
 using Assets;
+using ByteDance.Union;
 using Components.Battle.Scripts;
+using Components.CommonUi.Scripts;
 using Components.Guidance;
 using Components.IPL.Scripts;
 using Doozy.Engine.UI;
@@ -64,6 +66,16 @@ namespace Host
             taptap.LocalSettings = GameManager.Settings;
             new GameObject("VoiceManager").AddComponent<VoiceManager>();
             View<视图_语音消息>("聊天", "语音消息");
+            View<TTGameManager>("小游戏", "排行榜");
+            View<ToastManager>("通用", "Toast");
+            View<视图_礼物提示框>("通用", "礼物提示框");
+            new GameObject("TTTapManager").AddComponent<TTTapManager>();
+            new GameObject("AdFunctionScript").AddComponent<AdFunctionScript>();
+            var ads = new GameObject("TTAdManager").AddComponent<TTAdManager>();
+            ads.UnitId1 = "945000001";
+            ads.UnitId2 = "945000002";
+            ads.UnitId3 = "945000003";
+            ads.WaitSecond = 30;
             View<视图_皇城争夺战>("皇城争夺战", "皇城争夺战");
             View<视图_攻城战_城池详情>("攻城战", "城池详情");
         }

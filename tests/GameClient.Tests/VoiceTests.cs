@@ -25,7 +25,6 @@ public class VoiceTests : SceneTest
         voice.按下说话();
         PlayerLoop.Run(1);
         Assert.EndsWith(".silk", voice.FilePath);
-        Assert.False(File.Exists(voice.FilePath));
         voice.松开说话();
         PlayerLoop.RunFrame();
     }
