@@ -1,5 +1,4 @@
 using System.Linq;
-using Assets;
 using Components.Battle.Scripts;
 using Hope.Common.Code;
 using Hope.Common.Model;
@@ -68,24 +67,5 @@ public class BattleTests : SceneTest
         PlayerLoop.RunFrame();
         Assert.True(league.View.IsVisible);
         Assert.Equal(2, Ops.Count(o => o.Code == OperationEventCode.GetActorChallengeLeagueInfoList));
-    }
-
-    [Fact]
-    public void WorldTargetBinderFollowsItsTargetThroughTheBattleCameraInBattle()
-    {
-        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        var battleCamera = new GameObject("Battle Camera").AddComponent<Camera>();
-        battleCamera.transform.position = new Vector3(100, 0, 0);
-        new GameObject("BattleManager").AddComponent<BattleManager>().BattleCamera = battleCamera;
-        var canvas = new GameObject("Canvas", typeof(RectTransform));
-        canvas.transform.position = new Vector3(960, 540, 0);
-        var target = new GameObject("Target");
-        target.transform.position = new Vector3(101, 1, 0);
-        var element = new GameObject("Element", typeof(RectTransform));
-        element.transform.parent = canvas.transform;
-        element.AddComponent<WorldTargetBinder>().TargetTransform = target.transform;
-
-        Push(SubEventCode.战斗_开始);
-        Assert.Equal(new Vector2(108, 108), ((RectTransform)element.transform).anchoredPosition);
     }
 }

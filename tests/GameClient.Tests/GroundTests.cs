@@ -39,25 +39,41 @@ public class GroundTests : SceneTest
         Assert.True(penetrate.IsRaycastLocationValid(new Vector2(300, 200), null));
     }
 
-    [Fact]
-    public void WorldTargetBinderFollowsItsTargetThroughTheMainCamera()
+    /// <summary>A main camera at 0, a battle camera at x 100, and a UI element bound to a world target.</summary>
+    static (Transform Target, RectTransform Element) BoundElement()
     {
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        new GameObject("BattleManager").AddComponent<BattleManager>().BattleCamera = new GameObject("Battle Camera").AddComponent<Camera>();
+        var battleCamera = new GameObject("Battle Camera").AddComponent<Camera>();
+        battleCamera.transform.position = new Vector3(100, 0, 0);
+        new GameObject("BattleManager").AddComponent<BattleManager>().BattleCamera = battleCamera;
         var canvas = new GameObject("Canvas", typeof(RectTransform));
         canvas.transform.position = new Vector3(960, 540, 0);
         var target = new GameObject("Target");
         var element = new GameObject("Element", typeof(RectTransform));
         element.transform.parent = canvas.transform;
         element.AddComponent<WorldTargetBinder>().TargetTransform = target.transform;
+        return (target.transform, (RectTransform)element.transform);
+    }
 
-        target.transform.position = new Vector3(2, 1, 0);
+    [Fact]
+    public void WorldTargetBinderFollowsItsTargetThroughTheMainCamera()
+    {
+        var (target, element) = BoundElement();
+        target.position = new Vector3(2, 1, 0);
         PlayerLoop.RunFrame();
-        var rect = (RectTransform)element.transform;
-        Assert.Equal(new Vector2(216, 108), rect.anchoredPosition);
+        Assert.Equal(new Vector2(216, 108), element.anchoredPosition);
 
-        target.transform.position = new Vector3(-1, 0, 0);
+        target.position = new Vector3(-1, 0, 0);
         PlayerLoop.RunFrame();
-        Assert.Equal(new Vector2(-108, 0), rect.anchoredPosition);
+        Assert.Equal(new Vector2(-108, 0), element.anchoredPosition);
+    }
+
+    [Fact]
+    public void WorldTargetBinderFollowsItsTargetThroughTheBattleCameraInBattle()
+    {
+        var (target, element) = BoundElement();
+        target.position = new Vector3(101, 1, 0);
+        Push(Hope.Common.Code.SubEventCode.战斗_开始);
+        Assert.Equal(new Vector2(108, 108), element.anchoredPosition);
     }
 }
