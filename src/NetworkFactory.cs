@@ -34,24 +34,29 @@ public class NetworkFactory : MonoBehaviour, IPhotonPeerListener
 
     public static void AddEventListener(EventCode code, Action<EventData> handler)
     {
-        _eventListeners.TryGetValue(code, out var listeners);
-        _eventListeners[code] = listeners + handler;
+        Change(_eventListeners, code, handler, true);
     }
 
     public static void RemoveEventListener(EventCode code, Action<EventData> handler)
     {
-        if (_eventListeners.TryGetValue(code, out var listeners)) _eventListeners[code] = listeners - handler;
+        Change(_eventListeners, code, handler, false);
     }
 
     public static void AddSubEventListener(SubEventCode code, Action<EventData> handler)
     {
-        _subEventListeners.TryGetValue(code, out var listeners);
-        _subEventListeners[code] = listeners + handler;
+        Change(_subEventListeners, code, handler, true);
     }
 
     public static void RemoveSubEventListener(SubEventCode code, Action<EventData> handler)
     {
-        if (_subEventListeners.TryGetValue(code, out var listeners)) _subEventListeners[code] = listeners - handler;
+        Change(_subEventListeners, code, handler, false);
+    }
+
+    /// <summary>Adds the handler to the code's listeners, or removes it.</summary>
+    private static void Change<TCode>(Dictionary<TCode, Action<EventData>> listeners, TCode code, Action<EventData> handler, bool add)
+    {
+        listeners.TryGetValue(code, out var current);
+        listeners[code] = add ? current + handler : current - handler;
     }
 
     /// <summary>Sends one operation: parameter 0 is the code, 1..n the arguments.</summary>

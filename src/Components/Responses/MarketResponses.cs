@@ -18,27 +18,31 @@ namespace Components.Responses
         }
     }
 
-    /// <summary>The market's reply to a relisting: the listing's id (key 1).</summary>
-    public class ReSellToMarketResponse
+    /// <summary>A market reply about one listing: its id (key 1).</summary>
+    public abstract class MarketListingResponse
     {
         public ObjectId Id { get; }
 
-        public ReSellToMarketResponse(Dictionary<byte, object> parameters)
+        protected MarketListingResponse(Dictionary<byte, object> parameters)
         {
             GameUtils.TryReadDic(parameters, 1, out ObjectId id);
             Id = id;
         }
     }
 
-    /// <summary>The market's reply to a retrieval: the listing's id (key 1).</summary>
-    public class RetrieveFromMarketResponse
+    /// <summary>The market's reply to a relisting.</summary>
+    public class ReSellToMarketResponse : MarketListingResponse
     {
-        public ObjectId Id { get; }
-
-        public RetrieveFromMarketResponse(Dictionary<byte, object> parameters)
+        public ReSellToMarketResponse(Dictionary<byte, object> parameters) : base(parameters)
         {
-            GameUtils.TryReadDic(parameters, 1, out ObjectId id);
-            Id = id;
+        }
+    }
+
+    /// <summary>The market's reply to a retrieval.</summary>
+    public class RetrieveFromMarketResponse : MarketListingResponse
+    {
+        public RetrieveFromMarketResponse(Dictionary<byte, object> parameters) : base(parameters)
+        {
         }
     }
 }
