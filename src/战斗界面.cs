@@ -49,9 +49,18 @@ public class 战斗界面 : BaseViewModel<战斗界面>
         }
     }
 
+    /// <summary>Shows a battle panel: the manual-command view for the two manual nodes, none for auto.</summary>
     public void GoToNode(string name)
     {
         CurrentNode = name;
+        if (name == "人物手动指令" || name == "武将手动指令")
+        {
+            GraphNodeLoader.LoadNode("战斗", "手动指令");
+        }
+        else if (name == "自动战斗")
+        {
+            视图_战斗_手动指令.Instance.View.Hide();
+        }
     }
 
     /// <summary>Sends one instruction and keeps it as the command auto mode repeats for this stage.</summary>

@@ -72,6 +72,7 @@ public class GroundTests : SceneTest
     public void WorldTargetBinderFollowsItsTargetThroughTheBattleCameraInBattle()
     {
         var (target, element) = BoundElement();
+        Host.HostScene.View<战斗界面>("战斗", "战斗界面");
         target.position = new Vector3(101, 1, 0);
         Push(Hope.Common.Code.SubEventCode.战斗_开始);
         Assert.Equal(new Vector2(108, 108), element.anchoredPosition);

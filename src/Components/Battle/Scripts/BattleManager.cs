@@ -6,8 +6,8 @@ using UnityEngine;
 namespace Components.Battle.Scripts
 {
     /// <summary>
-    /// The battle scene's manager: its camera, and whether a battle is going on. When a battle ends,
-    /// the views that were showing when it began get AfterBattle.
+    /// The battle scene's manager: its camera, and whether a battle is going on. When a battle begins,
+    /// the views showing give way to the battle screen; when it ends, they get AfterBattle.
     /// </summary>
     public class BattleManager : MonoBehaviour
     {
@@ -38,11 +38,17 @@ namespace Components.Battle.Scripts
         {
             IsBattleActive = true;
             _viewsBeforeBattle = FindObjectsOfType<BaseViewModel>().Where(v => v.View != null && v.View.IsVisible).ToArray();
+            foreach (var view in _viewsBeforeBattle)
+            {
+                view.View.Hide();
+            }
+            战斗界面.Instance.View.Show();
         }
 
         private void On战斗_结束(EventData response)
         {
             IsBattleActive = false;
+            战斗界面.Instance.View.Hide();
             foreach (var view in _viewsBeforeBattle)
             {
                 view.RunAfterBattle();
