@@ -69,4 +69,9 @@ public abstract class BaseViewModel<T> : BaseViewModel where T : BaseViewModel<T
     {
         OnStart();
     }
+
+    private void OnDestroy()
+    {
+        BindingHelper.RemoveSource(this);
+    }
 }

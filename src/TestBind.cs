@@ -21,6 +21,11 @@ public class TestBind : BindableMonoBehaviour
         ViewModelList.Add(mmoItemViewModel);
     }
 
+    void OnDestroy()
+    {
+        BindingHelper.RemoveSource(this);
+    }
+
 
     public string PlayerName
     {

@@ -123,6 +123,11 @@ public class 视图_战斗_自动指令 : BindableMonoBehaviour
         AnimalAction.InstructionType = BattleInstructionType.Common;
     }
 
+    void OnDestroy()
+    {
+        BindingHelper.RemoveSource(this);
+    }
+
     public void EnableAuto()
     {
         // Stops any running CheckInput first, so only one countdown can be active.

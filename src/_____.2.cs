@@ -149,8 +149,8 @@ public class 视图_商城 : BaseViewModel<视图_商城>
         }
     }
 
-    int _totalPrice;
-    public int TotalPrice
+    long _totalPrice;
+    public long TotalPrice
     {
         get
         {
@@ -286,9 +286,9 @@ public class 视图_商城 : BaseViewModel<视图_商城>
         Id = vm.Id;
         PropName = vm.Name;
         Desc = vm.Desc;
-        // Amount is the upper bound for the quantity in SetTotalAmount, so this sets the cap for
-        // every item, whatever the item's own stock or quota values are.
-        Amount = 99999;
+        // Amount is the upper bound for the quantity in SetTotalAmount: an item under a quota is
+        // capped at what remains of it, any other item at 99999.
+        Amount = vm.QuotaType == ShopQuotaType.None ? 99999 : vm.BuyAmount;
         Sprite = vm.Sprite;
 
         // ShowRightDetail must be true before SetTotalAmount, because SetTotalAmount returns early
@@ -395,14 +395,13 @@ public class 视图_商城 : BaseViewModel<视图_商城>
 
     /// <summary>
     /// Both strings must parse as integers. Before any item is clicked they are null, and
-    /// Convert.ToInt32 turns null into 0. The product is an unchecked int multiply, so for example
-    /// 99999 × 30000 overflows.
+    /// Convert.ToInt32 turns null into 0. The product is taken in long, so 99999 × 30000 fits.
     /// </summary>
     private void UpdateTotalPrice()
     {
         var show_num = Convert.ToInt32(TotalAmount);
         var single = Convert.ToInt32(SinglePrice);
-        TotalPrice = show_num * single;
+        TotalPrice = (long)show_num * single;
     }
 
     // 购买数量改变
@@ -413,7 +412,11 @@ public class 视图_商城 : BaseViewModel<视图_商城>
         {
             v = "1";
         }
-        int n = Convert.ToInt32(v);
+        // Text that is no int, a lone minus sign or a number past the int range, is clamped too.
+        if (!int.TryParse(v, out int n))
+        {
+            n = v.StartsWith("-") ? 0 : int.MaxValue;
+        }
         SetTotalAmount(n);
     }
     #endregion

@@ -11,7 +11,8 @@ using UnityEngine;
 
 /// <summary>
 /// Lists the player's items on sale in the market. Awake stores the last awoken instance in
-/// Instance, and Start registers it as the binding source "ListSellerOnSaleItemsViewModel".
+/// Instance, and Start registers it as the binding source "ListSellerOnSaleItemsViewModel" until
+/// OnDestroy removes it.
 /// </summary>
 public class 重新上架视图 : BindableMonoBehaviour
 {
@@ -102,6 +103,11 @@ public class 重新上架视图 : BindableMonoBehaviour
     {
         //绑定命名和当前脚本关联
         BindingHelper.AddSource("ListSellerOnSaleItemsViewModel", this);
+    }
+
+    void OnDestroy()
+    {
+        BindingHelper.RemoveSource(this);
     }
 
     public void 打开重新上架页面()

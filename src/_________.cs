@@ -265,8 +265,8 @@ public class 视图_静态货币商店 : BaseViewModel<视图_静态货币商店
 		Id = vm.Id;
 		PropName = vm.Name;
 		Desc = vm.Desc;
-		// Upper bound for the quantity clamp in SetTotalAmount.
-		Amount = 99999;
+		// Upper bound for the quantity clamp in SetTotalAmount: what remains of a quota, else 99999.
+		Amount = vm.QuotaType == ShopQuotaType.None ? 99999 : vm.BuyAmount;
 		Sprite = vm.Sprite;
 		// Must be true before SetTotalAmount, which returns early while the panel is hidden.
 		ShowRightDetail = true;
@@ -364,13 +364,13 @@ public class 视图_静态货币商店 : BaseViewModel<视图_静态货币商店
 		int amount = Convert.ToInt32(TotalAmount);
 		int price = Convert.ToInt32(SinglePrice);
 		Debug.LogFormat("amount={0},price={1}", amount, price);
-		// Int multiplication of the two text fields. Example: "3" × "50" = 150.
-		TotalPrice = amount * price;
+		// Multiplied in long, so a large quantity of a dear item does not overflow. Example: "3" × "50" = 150.
+		TotalPrice = (long)amount * price;
 	}
 
 	/// <summary>
-	/// Called with raw text from the quantity field. Empty text becomes 1. Non-numeric text makes
-	/// Convert.ToInt32 throw a FormatException.
+	/// Called with raw text from the quantity field. Empty text becomes 1. Text that is no int, a lone
+	/// minus sign or a number past the int range, is clamped like any other quantity.
 	/// </summary>
 	public void OnAmountValueChanged(string v)
 	{
@@ -380,7 +380,10 @@ public class 视图_静态货币商店 : BaseViewModel<视图_静态货币商店
 			v = "1";
 		}
 
-		int amount = Convert.ToInt32(v);
+		if (!int.TryParse(v, out int amount))
+		{
+			amount = v.StartsWith("-") ? 0 : int.MaxValue;
+		}
 		SetTotalAmount(amount);
 	}
 	
@@ -735,9 +738,9 @@ public class 视图_静态货币商店 : BaseViewModel<视图_静态货币商店
 		}
 	}
 
-	private int _totalPrice;
+	private long _totalPrice;
 
-	public int TotalPrice
+	public long TotalPrice
 	{
 		get
 		{

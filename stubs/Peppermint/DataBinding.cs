@@ -33,6 +33,12 @@ namespace Peppermint.DataBinding
 
         public static void AddSource(string name, object source) => Sources[name] = source;
 
+        /// <summary>Drops every name under which this source is registered.</summary>
+        public static void RemoveSource(object source)
+        {
+            foreach (var name in Sources.Where(p => p.Value == source).Select(p => p.Key).ToList()) Sources.Remove(name);
+        }
+
         internal static bool SetProperty<T>(object sender, PropertyChangedEventHandler handler, ref T storage, T value, string propertyName)
         {
             if (EqualityComparer<T>.Default.Equals(storage, value)) return false;

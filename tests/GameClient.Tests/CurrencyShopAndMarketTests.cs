@@ -3,6 +3,7 @@ using System.Linq;
 using Hope.Common.Code;
 using Host;
 using MongoDB.Bson;
+using Peppermint.DataBinding;
 using UnityEngine;
 using Xunit;
 
@@ -33,9 +34,10 @@ public class CurrencyShopAndMarketTests : SceneTest
         Push(SubEventCode.静态货币商店_物品更新, D(1, 7, 2, 1));
         Assert.Equal(1, shop.ViewModelList[1].BuyAmount);
 
+        // the daily quota had 2 left when the item was chosen: 3 is capped at 2
         shop.OnAmountValueChanged("3");
         shop.BuyCommand.Execute();
-        AssertLastOp(OperationEventCode.商店_购买道具, (short)7, 3);
+        AssertLastOp(OperationEventCode.商店_购买道具, (short)7, 2);
 
         shop.OnAmountValueChanged("");
         Assert.Equal("1", shop.TotalAmount);
@@ -92,5 +94,8 @@ public class CurrencyShopAndMarketTests : SceneTest
 
         Push(SubEventCode.ReSellToMarket, D(1, second));
         Assert.False(relist._View.IsVisible);
+
+        Object.Destroy(relist.gameObject);
+        Assert.False(BindingHelper.Sources.ContainsKey("ListSellerOnSaleItemsViewModel"));
     }
 }
