@@ -9,7 +9,7 @@ public class debuger : MonoBehaviour
     public void OnClickButton2()
     {
         // Test hook that removes the current tutorial guidance highlight.
-        RectGuidanceController.Instance.ClearTaget();
+        RectGuidanceController.Instance.ClearTarget();
     }
 
 }

@@ -736,7 +736,7 @@ public class 视图_充值 : BaseViewModel<视图_充值>
     private void On订单_商品下单(EventData response)
     {
         GameUtils.TryReadDic(response.Parameters, 1, out string prepayid);
-        GameUtils.TryReadDic(response.Parameters, 2, out string packagem);
+        GameUtils.TryReadDic(response.Parameters, 2, out string package);
         GameUtils.TryReadDic(response.Parameters, 3, out string noncestr);
         GameUtils.TryReadDic(response.Parameters, 4, out string timestamp);
         GameUtils.TryReadDic(response.Parameters, 5, out string sign);
@@ -797,7 +797,7 @@ public class 视图_充值 : BaseViewModel<视图_充值>
     private static extern bool _isWechatInstalled();
     
     [DllImport("__Internal")]
-    public static extern void _WechatPay(string prepayid, string packagem, string noncestr, string timestamp,
+    public static extern void _WechatPay(string prepayid, string package, string noncestr, string timestamp,
         string sign);
 
     public void 购买月卡(string sn)

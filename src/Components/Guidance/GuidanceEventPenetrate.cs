@@ -8,16 +8,16 @@ namespace Components.Guidance
     /// </summary>
     public class GuidanceEventPenetrate : MonoBehaviour, ICanvasRaycastFilter
     {
-        RectTransform mTagrget;
+        RectTransform mTarget;
         public void SetTarget(RectTransform target)
         {
-            mTagrget = target;
+            mTarget = target;
         }
 
         public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera)
         {
-            if (mTagrget == null) return true;
-            return !RectTransformUtility.RectangleContainsScreenPoint(mTagrget, sp, eventCamera);
+            if (mTarget == null) return true;
+            return !RectTransformUtility.RectangleContainsScreenPoint(mTarget, sp, eventCamera);
         }
     }
 }

@@ -16,7 +16,7 @@ public class RectGuidanceController : MonoBehaviour
         GetComponent<GuidanceEventPenetrate>().SetTarget(target);
     }
 
-    public void ClearTaget()
+    public void ClearTarget()
     {
         SetTarget(null);
     }
