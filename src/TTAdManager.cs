@@ -26,8 +26,8 @@ public class TTAdManager : MonoBehaviour
     public string UnitId3;
     public void 加载广告()
     {
-        BaseViewModel<TTGameManager>.Instance.LoadingAd = true;
-        BaseViewModel<TTGameManager>.Instance.AdLoadingSecond = 60;
+        TTGameManager.Instance.LoadingAd = true;
+        TTGameManager.Instance.AdLoadingSecond = 60;
 
         // Cancels any pending delayed load, so repeated calls never stack several loads.
         StopAllCoroutines();
@@ -68,7 +68,7 @@ public class TTAdManager : MonoBehaviour
     public void 停止加载()
     {
         UserStop = true;
-        BaseViewModel<TTGameManager>.Instance.LoadingAd = false;
+        TTGameManager.Instance.LoadingAd = false;
         StopAllCoroutines();
     }
 
@@ -82,6 +82,6 @@ public class TTAdManager : MonoBehaviour
             return;
         }
         AdFunctionScript.Instance.ShowRewardAd();
-        BaseViewModel<TTGameManager>.Instance.LoadingAd = false;
+        TTGameManager.Instance.LoadingAd = false;
     }
 }

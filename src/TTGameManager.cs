@@ -9,7 +9,6 @@ using LeanCloud.Storage;
 using Peppermint.DataBinding;
 using TapTap.Achievement;
 using UnityEngine;
-using LcLeaderboard = LeanCloud.Storage.LCLeaderboard;
 
 public class TTGameManager : BaseViewModel<TTGameManager>
 {
@@ -165,7 +164,7 @@ public class TTGameManager : BaseViewModel<TTGameManager>
 /// <returns></returns>
 public async Task 获取排行榜数据()
 {
-    var rank = await LcLeaderboard.CreateWithoutData("world", "_User").GetResults(TTTapManager.User, -1, 0, 10, keys: new List<string>
+    var rank = await LCLeaderboard.CreateWithoutData("world", "_User").GetResults(TTTapManager.User, -1, 0, 10, keys: new List<string>
     {
         "nickname",
         "username"
@@ -316,7 +315,7 @@ public async Task 获取排行榜数据()
    
     public void 测试提示()
     {
-        BaseViewModel<Components.CommonUi.Scripts.视图_礼物提示框>.Instance.Show("价值不错", "积分+1000");
+        Components.CommonUi.Scripts.视图_礼物提示框.Instance.Show("价值不错", "积分+1000");
     }
 
 

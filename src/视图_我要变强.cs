@@ -33,7 +33,7 @@ public class 视图_我要变强 : BaseViewModel<视图_我要变强>
     /// </summary>
     protected override void OnShowStart()
     {
-        if (BaseViewModel<视图_HUD>.Instance.PlayerLevel >= 30)
+        if (视图_HUD.Instance.PlayerLevel >= 30)
         {
             ShowQQ = true;
         }

@@ -573,8 +573,8 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
         /// </summary>
         private void OnClickCommand()
         {
-            BaseViewModel<视图_皇城争夺战>.Instance.显示部队详情 = true;
-            BaseViewModel<视图_皇城争夺战>.Instance.部队领导名 = LeaderName;
+            视图_皇城争夺战.Instance.显示部队详情 = true;
+            视图_皇城争夺战.Instance.部队领导名 = LeaderName;
             NetworkFactory.SendOperationEvent(OperationEventCode.打开集结详情皇城争霸, new object[] { Id });
         }
 
