@@ -27,7 +27,7 @@ public class VoiceManager : MonoBehaviour
             Debug.Log("SDK初始化失败:" + inits);
             return;
         }
-        Debug.LogFormat(string.Format("***语音服务初始化成功***"));
+        Debug.LogFormat("***语音服务初始化成功***");
         // Reached only after a successful Init. On failure, Start returns early and no PTT auth
         // buffer is applied.
         ITMGContext.GetInstance().GetPttCtrl().ApplyPTTAuthbuffer(GetAuthBuffer(appId, "长坂坡世界频道", openId.ToString(), AppKey));

@@ -281,15 +281,12 @@ public class 视图_攻城战_城池详情 : BaseViewModel<视图_攻城战_城�
         NetworkFactory.RemoveSubEventListener((SubEventCode)AttackSubEventCode.城池详情, On攻城战_城池详情);
         NetworkFactory.RemoveSubEventListener((SubEventCode)AttackSubEventCode.城池战报, On攻城战_城池战报);
         // This line removes a listener that OnEnable never adds.
-        NetworkFactory.RemoveSubEventListener((SubEventCode)SubEventCode.皇城争夺_战报添加, On皇城争夺战_添加战报);
+        NetworkFactory.RemoveSubEventListener(SubEventCode.皇城争夺_战报添加, On皇城争夺战_添加战报);
     }
 
     private void OnClickBattleLog(CityBattleLogViewModel vm)
     {
-        NetworkFactory.SendOperationEvent(OperationEventCode.皇城争夺_战报, 
-            new object[] {
-                vm.BattleId,
-            });
+        NetworkFactory.SendOperationEvent(OperationEventCode.皇城争夺_战报, vm.BattleId);
     }
 
     private void On攻城战_城池详情(EventData response)
@@ -503,16 +500,12 @@ public class 视图_攻城战_城池详情 : BaseViewModel<视图_攻城战_城�
     {
         if (_meta == null) return;
 
-        NetworkFactory.SendOperationEvent((OperationEventCode)AreaEventCode.切换至指定观察地点, new object[] {
-                        _meta.Id,
-                    });
+        NetworkFactory.SendOperationEvent((OperationEventCode)AreaEventCode.切换至指定观察地点, _meta.Id);
     }
 
     private void OnClickCancel(AttackMemberViewModel vm)
     {
-        NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_撤回军队, new object[] {
-                        vm.Id,
-                    });
+        NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_撤回军队, vm.Id);
     }
     /// <summary>
     /// Uses the currently shown city as the target, so the player sends a general to the city this
@@ -520,16 +513,11 @@ public class 视图_攻城战_城池详情 : BaseViewModel<视图_攻城战_城�
     /// </summary>
     private void OnClickAttack(AttackMemberViewModel vm)
     {
-        NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_派遣军队, new object[] {
-                        _meta.Id,
-                        vm.Id,
-                    });
+        NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_派遣军队, _meta.Id, vm.Id);
     }
     private void OnClickSpeedUp(AttackMemberViewModel vm)
     {
-        NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_加速, new object[] {
-                        vm.Id,
-                    });
+        NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_加速, vm.Id);
     }
     
     protected override void OnShowStart()
@@ -570,12 +558,8 @@ public class 视图_攻城战_城池详情 : BaseViewModel<视图_攻城战_城�
                 Debug.LogErrorFormat("城池meta为空");
                 return;
             }
-            NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_进攻列表, new object[] {
-                        _meta.Id,
-                    });
-            NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_城池详情, new object[] {
-                        _meta.Id,
-                    });
+            NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_进攻列表, _meta.Id);
+            NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_城池详情, _meta.Id);
         }
         else if (PageTab == CityDetailPageTab.我的武将)
         {
@@ -584,9 +568,7 @@ public class 视图_攻城战_城池详情 : BaseViewModel<视图_攻城战_城�
         }
         else if (PageTab == CityDetailPageTab.战报)
         {
-            NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_城池战报, new object[] {
-                    _meta.Id,
-                });
+            NetworkFactory.SendOperationEvent(OperationEventCode.攻城战_城池战报, _meta.Id);
         }
     }
 

@@ -186,7 +186,7 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
 
         if (PageTab == KingBattlePageTab.我的)
         {
-            NetworkFactory.SendOperationEvent(OperationEventCode.请求我的部队皇城争霸, Array.Empty<object>());
+            NetworkFactory.SendOperationEvent(OperationEventCode.请求我的部队皇城争霸);
             我的部队红点 = false;
         }
         else if (PageTab == KingBattlePageTab.战场)
@@ -195,7 +195,7 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
         }
         else if (PageTab == KingBattlePageTab.战报)
         {
-            NetworkFactory.SendOperationEvent(OperationEventCode.请求战报列表皇城争霸, Array.Empty<object>());
+            NetworkFactory.SendOperationEvent(OperationEventCode.请求战报列表皇城争霸);
             战报红点 = false;
         }
     }
@@ -233,7 +233,7 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
         显示我的武将 = true;
         可用武将目的 = FreeAnimalPurpose.发起进攻;
         SelectedAll = false;
-        NetworkFactory.SendOperationEvent(OperationEventCode.派遣武将_请求_全部可用武将_皇城争霸, Array.Empty<object>());
+        NetworkFactory.SendOperationEvent(OperationEventCode.派遣武将_请求_全部可用武将_皇城争霸);
     }
 
     /// <summary>
@@ -259,11 +259,11 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
             if (可用武将目的 == FreeAnimalPurpose.加入集结)
             {
                 // joinKingBattle
-                NetworkFactory.SendOperationEvent(OperationEventCode.加入皇城争霸_集结, new object[] { animalIdList.ToArray() });
+                NetworkFactory.SendOperationEvent(OperationEventCode.加入皇城争霸_集结, animalIdList.ToArray());
             }
             else
             {
-                NetworkFactory.SendOperationEvent(OperationEventCode.开始皇城争霸, new object[] { animalIdList.ToArray() });
+                NetworkFactory.SendOperationEvent(OperationEventCode.开始皇城争霸, animalIdList.ToArray());
             }
         }
         else
@@ -273,15 +273,15 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
     }
     public void 点击发起集结按钮()
     {
-        NetworkFactory.SendOperationEvent(OperationEventCode.创建皇城争霸_集结, Array.Empty<object>());
+        NetworkFactory.SendOperationEvent(OperationEventCode.创建皇城争霸_集结);
     }
     public void 点击取消集结按钮()
     {
-        NetworkFactory.SendOperationEvent(OperationEventCode.取消皇城争霸_集结请求, Array.Empty<object>());
+        NetworkFactory.SendOperationEvent(OperationEventCode.取消皇城争霸_集结请求);
     }
     public void 点击加速集结按钮()
     {
-        NetworkFactory.SendOperationEvent(OperationEventCode.加速皇城争霸_集结请求, Array.Empty<object>());
+        NetworkFactory.SendOperationEvent(OperationEventCode.加速皇城争霸_集结请求);
     }
     /// <summary>
     /// Same flow as the attack button, but the purpose is marked as joining. That makes the confirm
@@ -292,7 +292,7 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
         显示我的武将 = true;
         可用武将目的 = FreeAnimalPurpose.加入集结;
         SelectedAll = false;
-        NetworkFactory.SendOperationEvent(OperationEventCode.派遣武将_请求_全部可用武将_皇城争霸, Array.Empty<object>());
+        NetworkFactory.SendOperationEvent(OperationEventCode.派遣武将_请求_全部可用武将_皇城争霸);
     }
     public void 关闭我的武将()
     {
@@ -396,7 +396,7 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
     /// </summary>
     protected override void OnShowStart()
     {
-        NetworkFactory.SendOperationEvent(OperationEventCode.刷新长安信息, Array.Empty<object>());
+        NetworkFactory.SendOperationEvent(OperationEventCode.刷新长安信息);
     }
 
     protected override void OnShowFinished()
@@ -406,7 +406,7 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
     protected override void OnHideStart()
     {
         // 进入主场景 离开界面时，同时离开分区
-        NetworkFactory.SendOperationEvent(OperationEventCode.离开分区, Array.Empty<object>());
+        NetworkFactory.SendOperationEvent(OperationEventCode.离开分区);
     }
 
     protected override void OnHideFinished()
@@ -575,17 +575,17 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
         {
             视图_皇城争夺战.Instance.显示部队详情 = true;
             视图_皇城争夺战.Instance.部队领导名 = LeaderName;
-            NetworkFactory.SendOperationEvent(OperationEventCode.打开集结详情皇城争霸, new object[] { Id });
+            NetworkFactory.SendOperationEvent(OperationEventCode.打开集结详情皇城争霸, Id);
         }
 
         private void OnClickBackCommand()
         {
-            NetworkFactory.SendOperationEvent(OperationEventCode.召回皇城争霸, new object[] { Id });
+            NetworkFactory.SendOperationEvent(OperationEventCode.召回皇城争霸, Id);
         }
 
         private void OnClickSpeedCommand()
         {
-            NetworkFactory.SendOperationEvent(OperationEventCode.加速皇城争霸, new object[] { Id });
+            NetworkFactory.SendOperationEvent(OperationEventCode.加速皇城争霸, Id);
         }
 
         private string _leaderName;
@@ -944,7 +944,7 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
 
         private void OnClick()
         {
-            NetworkFactory.SendOperationEvent(OperationEventCode.查看战报皇城争奇, new object[] { Id });
+            NetworkFactory.SendOperationEvent(OperationEventCode.查看战报皇城争奇, Id);
         }
     }
 
@@ -1298,7 +1298,7 @@ public partial class 视图_皇城争夺战 : BaseViewModel<视图_皇城争夺�
         var contract = new KingBattleMarchContract();
         GameUtils.TryReadDic(response.Parameters, 1, out Dictionary<byte, object> marchData);
         GameUtils.TryReadDic(response.Parameters, 2, out IList items);
-        Debug.LogFormat("集结全量刷新 " + ((ICollection)items).Count);
+        Debug.LogFormat("集结全量刷新 " + items.Count);
         NetworkDataContract<KingBattleMarchContract>.Deserialize(marchData, contract);
         集结已创建 = true;
         集结发起人 = contract.OwnerName;
