@@ -37,15 +37,15 @@ public class TTAdManager : MonoBehaviour
         TimeSpan span = now - LastShowAt;
         // Remaining cooldown, clamped to 0 below. WaitSecond 60 with 20 s elapsed gives a 40 s
         // delay.
-        float cha = (float)(WaitSecond - span.TotalSeconds);
+        float delay = (float)(WaitSecond - span.TotalSeconds);
         Debug.LogFormat("span.TotalSeconds = " + span.TotalSeconds);
-        Debug.LogFormat("cha = " + cha);
-        if (cha < 0)
+        Debug.LogFormat("delay = " + delay);
+        if (delay < 0)
         {
-            cha = 0;
+            delay = 0;
         }
-        Debug.LogFormat("延迟{0}秒加载广告:", cha);
-        this.LoadAd(cha, this.UnitId1);
+        Debug.LogFormat("延迟{0}秒加载广告:", delay);
+        this.LoadAd(delay, this.UnitId1);
     }
 
 

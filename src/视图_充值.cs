@@ -473,26 +473,26 @@ public class 视图_充值 : BaseViewModel<视图_充值>
 
     private void On充值_基础数据(EventData response)
     {
-        GameUtils.TryReadDic(response.Parameters, 1, out bool _hasPendingItem);
-        GameUtils.TryReadDic(response.Parameters, 2, out int _b1);
-        GameUtils.TryReadDic(response.Parameters, 3, out int _b2);
-        GameUtils.TryReadDic(response.Parameters, 4, out int _b3);
-        GameUtils.TryReadDic(response.Parameters, 5, out int _b4);
-        GameUtils.TryReadDic(response.Parameters, 6, out int _b5);
-        GameUtils.TryReadDic(response.Parameters, 7, out int _b6);
-        GameUtils.TryReadDic(response.Parameters, 8, out int _c1);
-        GameUtils.TryReadDic(response.Parameters, 9, out int _c2);
-        GameUtils.TryReadDic(response.Parameters, 10, out byte _step1);
-        GameUtils.TryReadDic(response.Parameters, 11, out byte _step2);
-        GameUtils.TryReadDic(response.Parameters, 12, out byte _step3);
-        GameUtils.TryReadDic(response.Parameters, 13, out byte _step4);
-        GameUtils.TryReadDic(response.Parameters, 14, out byte _step5);
-        GameUtils.TryReadDic(response.Parameters, 15, out bool _showW1);
-        GameUtils.TryReadDic(response.Parameters, 16, out int _r1);
-        GameUtils.TryReadDic(response.Parameters, 17, out byte _step6);
+        GameUtils.TryReadDic(response.Parameters, 1, out bool hasPendingItem);
+        GameUtils.TryReadDic(response.Parameters, 2, out int b1);
+        GameUtils.TryReadDic(response.Parameters, 3, out int b2);
+        GameUtils.TryReadDic(response.Parameters, 4, out int b3);
+        GameUtils.TryReadDic(response.Parameters, 5, out int b4);
+        GameUtils.TryReadDic(response.Parameters, 6, out int b5);
+        GameUtils.TryReadDic(response.Parameters, 7, out int b6);
+        GameUtils.TryReadDic(response.Parameters, 8, out int c1);
+        GameUtils.TryReadDic(response.Parameters, 9, out int c2);
+        GameUtils.TryReadDic(response.Parameters, 10, out byte step1);
+        GameUtils.TryReadDic(response.Parameters, 11, out byte step2);
+        GameUtils.TryReadDic(response.Parameters, 12, out byte step3);
+        GameUtils.TryReadDic(response.Parameters, 13, out byte step4);
+        GameUtils.TryReadDic(response.Parameters, 14, out byte step5);
+        GameUtils.TryReadDic(response.Parameters, 15, out bool showW1);
+        GameUtils.TryReadDic(response.Parameters, 16, out int r1);
+        GameUtils.TryReadDic(response.Parameters, 17, out byte step6);
 
         HasPendingItem = false;
-        HasPendingItem = _hasPendingItem;
+        HasPendingItem = hasPendingItem;
 
         ShowB1 = false;
         ShowB2 = false;
@@ -500,28 +500,28 @@ public class 视图_充值 : BaseViewModel<视图_充值>
         ShowB4 = false;
         ShowB5 = false;
         ShowB6 = false;
-        Debug.LogFormat("_c2 is " + _c2);
-        PayC1Amount = 1 - _c1;
-        PayC2Amount = 3 - _c2;
-        PayStep1 = _step1;
-        PayStep2 = _step2;
-        PayStep3 = _step3;
-        PayStep4 = _step4;
-        PayStep5 = _step5;
-        PayStep6 = _step6;
-        ShowW1 = _showW1;
-        W1RemainAmount = _r1;
-        if (_b1 == 0)
+        Debug.LogFormat("c2 is " + c2);
+        PayC1Amount = 1 - c1;
+        PayC2Amount = 3 - c2;
+        PayStep1 = step1;
+        PayStep2 = step2;
+        PayStep3 = step3;
+        PayStep4 = step4;
+        PayStep5 = step5;
+        PayStep6 = step6;
+        ShowW1 = showW1;
+        W1RemainAmount = r1;
+        if (b1 == 0)
             ShowB1 = true;
-        if (_b2 == 0)
+        if (b2 == 0)
             ShowB2 = true;
-        if (_b3 == 0)
+        if (b3 == 0)
             ShowB3 = true;
-        if (_b4 == 0)
+        if (b4 == 0)
             ShowB4 = true;
-        if (_b5 == 0)
+        if (b5 == 0)
             ShowB5 = true;
-        if (_b6 == 0)
+        if (b6 == 0)
             ShowB6 = true;
     }
 

@@ -277,7 +277,7 @@ public class 视图_天梯赛 : BaseViewModel<视图_天梯赛>
 
     void On天梯赛_天梯排行(EventData response)
     {
-        GameUtils.TryReadDic(response.Parameters,1,out IList item);
+        GameUtils.TryReadDic(response.Parameters,1,out IList list);
 
         // The server sends page and region as 1-based bytes. The UI uses 0-based ids, so both are
         // reduced by 1 below. If a byte is 0, the id becomes -1.
@@ -286,7 +286,7 @@ public class 视图_天梯赛 : BaseViewModel<视图_天梯赛>
         GameUtils.TryReadDic(response.Parameters,3,out byte region);
 
         RankList.Clear();
-        foreach (Dictionary<byte, object> one in item)
+        foreach (Dictionary<byte, object> one in list)
         {
             var obj = new HighLadderRaceEntityContract();
             Hope.Common.Protocol.NetworkDataContract<HighLadderRaceEntityContract>.Deserialize(one,obj);

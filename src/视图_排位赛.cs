@@ -189,12 +189,12 @@ public class 视图_排位赛 : BaseViewModel<视图_排位赛>
             Debug.LogFormat("key={0},v={1}", item.Key, item.Value);
         }
 
-        if (GameUtils.TryReadDic(response.Parameters, 2, out short _remainCount)) RemainCount = _remainCount;
+        if (GameUtils.TryReadDic(response.Parameters, 2, out short remainCount)) RemainCount = remainCount;
 
-        if (GameUtils.TryReadDic(response.Parameters, 3, out short _myRank)) MyRank = _myRank;
+        if (GameUtils.TryReadDic(response.Parameters, 3, out short myRank)) MyRank = myRank;
 
         // MyScore is a short, so it matches the short read here without conversion.
-        if (GameUtils.TryReadDic(response.Parameters, 4, out short _myScore)) MyScore = _myScore;
+        if (GameUtils.TryReadDic(response.Parameters, 4, out short myScore)) MyScore = myScore;
 
         // This clears the list even when key 1 turns out to be missing, so a reply without a list
         // empties the opponents.
@@ -209,14 +209,14 @@ public class 视图_排位赛 : BaseViewModel<视图_排位赛>
             foreach (Dictionary<byte, object> item in ll)
             {
                 LeagueEntityItemViewModel vm = new LeagueEntityItemViewModel();
-                if (GameUtils.TryReadDic(item, 1, out short _score)) vm.Score = _score;
-                if (GameUtils.TryReadDic(item, 2, out ObjectId _actorID)) vm.ActorId = _actorID;
-                if (GameUtils.TryReadDic(item, 3, out string _actorName)) vm.ActorName = _actorName;
-                if (GameUtils.TryReadDic(item, 4, out short _season)) vm.Season = _season;
-                if (GameUtils.TryReadDic(item, 8, out short _rank)) vm.Rank = _rank;
-                if (GameUtils.TryReadDic(item, 12, out string _factionName)) vm.FactionName = _factionName;
-                if (GameUtils.TryReadDic(item, 0, out ObjectId _leagueMemberId)) vm.LeagueMemberId = _leagueMemberId;
-                if (GameUtils.TryReadDic(item, 18, out int _level)) vm.Level = _level;
+                if (GameUtils.TryReadDic(item, 1, out short score)) vm.Score = score;
+                if (GameUtils.TryReadDic(item, 2, out ObjectId actorId)) vm.ActorId = actorId;
+                if (GameUtils.TryReadDic(item, 3, out string actorName)) vm.ActorName = actorName;
+                if (GameUtils.TryReadDic(item, 4, out short season)) vm.Season = season;
+                if (GameUtils.TryReadDic(item, 8, out short rank)) vm.Rank = rank;
+                if (GameUtils.TryReadDic(item, 12, out string factionName)) vm.FactionName = factionName;
+                if (GameUtils.TryReadDic(item, 0, out ObjectId leagueMemberId)) vm.LeagueMemberId = leagueMemberId;
+                if (GameUtils.TryReadDic(item, 18, out int level)) vm.Level = level;
                 // The lambda captures this row's vm, so each button challenges its own opponent.
                 vm.ChallengeCommand = new DelegateCommand(() => { OnClickLeagueChallenge(vm); });
                 LeagueEntityList.Add(vm);
