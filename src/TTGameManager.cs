@@ -97,7 +97,7 @@ public class TTGameManager : BaseViewModel<TTGameManager>
     }
 
 
-    public async Task Test(string rid)
+    public async Task 获取广告积分(string rid)
     {
         LCCloud.IsProduction = true;
         
@@ -117,7 +117,7 @@ public class TTGameManager : BaseViewModel<TTGameManager>
             }   
             var result = (int)call["result"];
             Debug.LogFormat("**********------ test result?" + result);
-            更新积分测试(result);
+            更新积分(result);
         }
         catch (LCException e)
         {
@@ -128,7 +128,7 @@ public class TTGameManager : BaseViewModel<TTGameManager>
     public void OnVideoComplete(string rid)
     {
         TTAdManager.LastShowAt = DateTime.Now;
-        Test(rid);
+        获取广告积分(rid);
     }
 
     public void OnAdError(int code)
@@ -285,7 +285,7 @@ public async Task 获取排行榜数据()
        }
    }
 
-   public void 更新积分测试(long v)
+   public void 更新积分(long v)
    {
        TTTapManager.Instance.StartUpdateStatisticsAsync(v);
    }

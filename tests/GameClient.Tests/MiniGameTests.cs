@@ -44,7 +44,7 @@ public class MiniGameTests : SceneTest
         Assert.Equal((10L, 13L), (TTGameManager.MyScore, TTGameManager.MyRank));
         Assert.Empty(TapAchievement.Reached);
 
-        game.更新积分测试(60000);
+        game.更新积分(60000);
         Assert.Equal(Enumerable.Range(1, 8).Reverse(), game.ItemList.Select(r => r.Rank));
         Assert.Equal((3, 60010L), (game.ItemList.Single(r => r.IsMe).Rank, TTGameManager.MyScore));
         Assert.Equal("匿名玩家", game.ItemList.Single(r => r.Rank == 5).Username);
