@@ -382,7 +382,7 @@ public class 视图_天梯赛 : BaseViewModel<视图_天梯赛>
 
     protected override void OnShowStart()
     {
-        // 10.14 自动请求天梯赛数据
+        // 自动请求天梯赛数据
           NetworkFactory.SendOperationEvent((OperationEventCode)6200);
     }
 

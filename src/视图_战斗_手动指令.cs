@@ -6,7 +6,7 @@ using Peppermint.DataBinding;
 /// </summary>
 public class 视图_战斗_手动指令 : BaseViewModel<视图_战斗_手动指令>
 {
-    #region String? Binding
+    #region String Binding
     //------------------------------------------------------------------------------------
     private string _spellName1;
     public string SpellName1
